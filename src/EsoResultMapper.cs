@@ -41,8 +41,8 @@ namespace Radiance
             int hits = 0;
             foreach (var p in polys)
             {
-                // Only named polygons of the EnergyPlus simulation type are considered.
-                if (p == null || p.SimulationType != SimulationType.EnergyPlus || string.IsNullOrEmpty(p.SurfaceName))
+                // Only named polygons that EnergyPlus modelled (Simulated) are considered.
+                if (p == null || p.SimulationType != SimulationType.Simulated || string.IsNullOrEmpty(p.SurfaceName))
                 {
                     continue;
                 }

@@ -18,7 +18,7 @@ public sealed class RadiationDockerEngine
     /// Written to Rad/output/reinsrc.cal on every DDS run. The relative path passed to
     /// RadianceDdsSteps must match where RunDdsDocker writes it.
     /// </summary>
-    private const string ReinhartSourceCal =
+    internal const string ReinhartSourceCal =
         "{ Compute Reinhart sky directions from bin number }\r\n" +
         "DEGREE : PI/180;\r\n" +
         "x1 = .5; x2 = .5;\r\n" +
@@ -143,7 +143,7 @@ public sealed class RadiationDockerEngine
             procCount,
             "Rad/output/reinsrc.cal",
             _profile.DockerRadianceLib + "/reinhart.cal",
-            useDirectFractionPush: true);
+            convertEpw: true);
 
         return RunInContainer(caseDir, steps, timeoutMinutes);
     }

@@ -52,9 +52,7 @@ public static class Utci
     /// <summary>Water vapour pressure (kPa) from air temperature (°C) and relative humidity (%).</summary>
     public static double VapourPressure(double airTempC, double relHumidityPct)
     {
-        // Kelvin here uses 273.0, not 273.15. Changing it shifts every saturation pressure
-        // slightly.
-        double tk = airTempC + 273.0;
+        double tk = airTempC + 273.15;
         double tk2 = tk * tk, tk3 = tk2 * tk, tk4 = tk3 * tk;
 
         // Saturation pressure in Pa; × 1e-5 × RH (%) gives the actual pressure in kPa.

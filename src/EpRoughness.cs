@@ -1,0 +1,9 @@
+namespace Radiance;
+
+/// <summary>Outside roughness of an EnergyPlus material, written by name.</summary>
+public enum EpRoughness
+{
+    Rough,
+    MediumRough,
+    MediumSmooth
+}
