@@ -7,6 +7,7 @@ using Radiance;
 // Without an EPW, a plain synthetic year is written into the case folder.
 // EPW, Radiance files and the printed figures all use "." as the decimal separator.
 CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+const double StefanBoltzmann = 5.670374e-8;
 string caseDir = Path.Combine(Path.GetTempPath(), "radiance-example-" + Guid.NewGuid().ToString("N")[..8]);
 Directory.CreateDirectory(caseDir);
 string epw = args.Length > 0 ? Path.GetFullPath(args[0]) : WriteSyntheticYear(caseDir);
@@ -19,7 +20,7 @@ double[] Column(int field) => rows.Select(r => double.Parse(r[field - 1])).ToArr
 double[] dryBulb = Column(7), humidity = Column(9), infrared = Column(13), wind = Column(22);
 double[] elevation = Enumerable.Range(0, rows.Length).Select(h => SolarElevation(latitude, h)).ToArray();
 // Sky temperature from the horizontal infrared radiation: (IR / σ)^¼ − 273.15.
-double[] skyTemperature = infrared.Select(ir => Math.Pow(ir / 5.670374e-8, 0.25) - 273.15).ToArray();
+double[] skyTemperature = infrared.Select(ir => Math.Pow(ir / StefanBoltzmann, 0.25) - 273.15).ToArray();
 
 // 1. The scene: a ground, a building wall facing the probes, and the sky; two probes.
 var polys = new List<RadPolygon>
@@ -103,7 +104,7 @@ static string WriteSyntheticYear(string dir)
         geo.HourOfYear_To_MDH(h, ref m, ref d, ref hr);
         double sun = Math.Max(0, Math.Sin(SolarElevation(45, h) * Math.PI / 180));
         double dry = 12 - (10 * Math.Cos(2 * Math.PI * (h / 24 - 15) / 365.0)) - (5 * Math.Cos(2 * Math.PI * (hr - 3) / 24.0));
-        double ir = 0.8 * 5.670374e-8 * Math.Pow(dry + 273.15, 4);
+        double ir = 0.8 * StefanBoltzmann * Math.Pow(dry + 273.15, 4);
         double dni = 800 * sun, dhi = sun > 0 ? 20 + (100 * sun) : 0;
         lines.Add($"2026,{m + 1},{d + 1},{hr + 1},60,A7,{dry:F1},{dry - 6:F1},60,101325,0,0,{ir:F0},{dni * sun + dhi:F0},{dni:F0},{dhi:F0},0,0,0,0,180,2.0");
     }
