@@ -48,11 +48,11 @@ public static class RadianceDdsSteps
 
         // ── Sky matrices ────────────────────────────────────────────────
         // gendaymtx -m 1 : 145-patch sky.
-        // gendaymtx -5 0.533 -m 4 : MF:4 sun matrix with 0.533° suns for the direct-sun step.
+        // gendaymtx -5 0.533 -d -m 4 : MF:4 sun-only matrix with 0.533° suns for the direct-sun step.
         c.Add($"gendaymtx -m 1 -O1 {Q(wea)} > {Q(smx)}");
         // This matrix must use the same MF:4 subdivision as rcontrib's -e MF:4 below, or the
         // dimensions will not match in dctimestep.
-        c.Add($"gendaymtx -5 0.533 -m 4 -O1 {Q(wea)} > {Q("Rad/output/sunM4.smx")}");
+        c.Add($"gendaymtx -5 0.533 -d -m 4 -O1 {Q(wea)} > {Q("Rad/output/sunM4.smx")}");
 
         // ── Sky daylight coefficients (scene, rfluxmtx + dctimestep) ──
         // -ad 2000 : ambient divisions.
