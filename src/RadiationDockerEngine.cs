@@ -207,9 +207,7 @@ public sealed class RadiationDockerEngine
         psi.ArgumentList.Add("--entrypoint");
         psi.ArgumentList.Add("/bin/bash");
         psi.ArgumentList.Add("-v");
-        // This target must stay equal to ContainerMount, which the working directory and the
-        // EnergyPlus weather path also use.
-        psi.ArgumentList.Add(Path.GetFullPath(caseDir) + ":/case");
+        psi.ArgumentList.Add(Path.GetFullPath(caseDir) + ":" + ContainerMount);
         psi.ArgumentList.Add("-w");
         psi.ArgumentList.Add(ContainerMount);
         psi.ArgumentList.Add(_profile.DockerImageName);
