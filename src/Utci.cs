@@ -75,13 +75,12 @@ public static class Utci
         // Equal MRT and air temperature give zero for every D_Tmrt term.
         double D_Tmrt = meanRadiantTempC - Ta;
 
-        // Powers are computed once and reused across roughly two hundred terms. Pa_n is built from
-        // the pa parameter, which is the same value as Pa.
+        // Powers are computed once and reused across roughly two hundred terms.
         double Ta_2 = Ta * Ta, Ta_3 = Ta_2 * Ta, Ta_4 = Ta_3 * Ta, Ta_5 = Ta_4 * Ta, Ta_6 = Ta_5 * Ta;
         double va_2 = va * va, va_3 = va_2 * va, va_4 = va_3 * va, va_5 = va_4 * va, va_6 = va_5 * va;
         double D_Tmrt_2 = D_Tmrt * D_Tmrt, D_Tmrt_3 = D_Tmrt_2 * D_Tmrt, D_Tmrt_4 = D_Tmrt_3 * D_Tmrt,
                D_Tmrt_5 = D_Tmrt_4 * D_Tmrt, D_Tmrt_6 = D_Tmrt_5 * D_Tmrt;
-        double Pa_2 = pa * pa, Pa_3 = Pa_2 * pa, Pa_4 = Pa_3 * pa, Pa_5 = Pa_4 * pa, Pa_6 = Pa_5 * pa;
+        double Pa_2 = Pa * Pa, Pa_3 = Pa_2 * Pa, Pa_4 = Pa_3 * Pa, Pa_5 = Pa_4 * Pa, Pa_6 = Pa_5 * Pa;
 
         // The result is air temperature plus an offset polynomial. Outside the clamped domain of
         // CalcCorrectBounds the offset can diverge quickly, because the terms reach sixth order.
